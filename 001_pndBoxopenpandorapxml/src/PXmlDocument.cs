@@ -92,9 +92,7 @@ namespace pndBox.openpandora.pxml
             obj = null;
             try
             {
-                // Deserialize(string) swallows its own errors, so malformed XML still returns true
-                // here with obj null.
-                obj = Deserialize(xml);
+                obj = (PxmlDocument)Serializer.Deserialize(XmlReader.Create(new StringReader(xml)));
                 return true;
             }
             catch (Exception ex)
@@ -184,8 +182,7 @@ namespace pndBox.openpandora.pxml
             obj = null;
             try
             {
-                obj = LoadFromFile(fileName, encoding);
-                return true;
+                return Deserialize(File.ReadAllText(fileName, encoding), out obj, out exception);
             }
             catch (Exception ex)
             {

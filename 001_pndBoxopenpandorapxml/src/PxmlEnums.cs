@@ -21,7 +21,8 @@ namespace pndBox.openpandora.pxml
         none,
         alpha,
         beta,
-        release
+        release,
+        Internal
     }
 
     /// <summary>

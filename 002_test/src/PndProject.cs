@@ -327,7 +327,7 @@ namespace test
             obj = null;
             try
             {
-                obj = PndProject.Deserialize(xml);
+                obj = (PndProject)Serializer.Deserialize(XmlReader.Create(new StringReader(xml)));
                 return (true);
             }
             catch (System.Exception ex)
@@ -344,8 +344,7 @@ namespace test
         }
 
         /// <summary>
-        /// Returns null on any parse error instead of throwing, so the out-parameter overloads
-        /// report success even then.
+        /// Returns null on any parse error instead of throwing.
         /// </summary>
         public static PndProject Deserialize(string xml)
         {
@@ -437,8 +436,7 @@ namespace test
             obj = null;
             try
             {
-                obj = LoadFromFile(fileName, encoding);
-                return true;
+                return Deserialize(File.ReadAllText(fileName, encoding), out obj, out exception);
             }
             catch (System.Exception ex)
             {

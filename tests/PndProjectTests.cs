@@ -48,7 +48,8 @@ namespace Tests
         [Fact]
         public void CreatePxmlDocument_AddsASetupEntryAndAClockSpeedWhenSet()
         {
-            PndProject project = Game(NewFolder());
+            string folder = NewFolder();
+            PndProject project = Game(folder);
             project.Files.Add(new projectFile() { DestinationFilePath = "run.sh", Type = pndFileTypes.ExecutableScript });
             project.SetupExecutablePath = "SETUP.EXE";
             project.CpuFrequency = "600";
@@ -65,13 +66,15 @@ namespace Tests
             pxml = project.CreatePxmlDocument(project);
             Assert.Equal("run.sh", pxml.Applications.Single().exec.Command);
             Assert.Null(pxml.Applications[0].Clockspeed.Frequency);
+            Directory.Delete(folder, true);
         }
 
         [Fact]
         public void CreateBashScript_CopiesSaveFilesAroundDosBoxOnlyWithAnExtension()
         {
-            PndProject project = Game(NewFolder());
-            string path = Path.GetTempFileName();
+            string folder = NewFolder();
+            PndProject project = Game(folder);
+            string path = Path.Combine(folder, "run.sh");
             string run = "./bin/dosbox -conf ./dosbox.conf";
 
             Assert.Equal(path, project.CreateBashScript(path, "dosbox"));
@@ -82,7 +85,7 @@ namespace Tests
             project.CreateBashScript(path, "dosbox");
             Assert.Equal("#!/bin/bash\nexport LD_LIBRARY_PATH=\"/mnt/utmp/gamedata/bin\"\ncp -f ./*.SAV /mnt/utmp/gamedata/game\n" + run
                 + "\ncp -f /mnt/utmp/gamedata/game/*.SAV .\n\n", File.ReadAllText(path));
-            File.Delete(path);
+            Directory.Delete(folder, true);
         }
 
         [Fact]

@@ -40,7 +40,7 @@ namespace Tests
             }
         }
 
-        private static string NewFolder()
+        internal static string NewFolder()
         {
             return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         }

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using pndBox.openpandora.pxml;
 using test;
@@ -11,7 +10,7 @@ namespace Tests
         [Fact]
         public void Main_PacksTheSavedProjectWithItsLaunchScript()
         {
-            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            string folder = PndProjectTests.NewFolder();
             PndProject project = PndProjectTests.Game(folder);
             project.DosboxBinaryPath = "bin/dosbox";
             string path = Path.Combine(folder, "project.xml");

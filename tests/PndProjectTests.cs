@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 using pndBox.openpandora.pxml;
 using test;
 using Xunit;
@@ -99,6 +100,7 @@ namespace Tests
             PxmlDocument pxml = project.CreatePxmlDocument(project);
 
             Assert.True(project.Create(pxml));
+            Assert.Equal(5, project.Files.Count);
 
             byte[] pnd = File.ReadAllBytes(project.PndOutputPath);
             string pxmlPath = Path.Combine(folder, "pxml.xml");
@@ -142,6 +144,11 @@ namespace Tests
             Assert.True(PndProject.LoadFromFile(path, out loaded));
             Assert.Equal(project.Serialize(), loaded.Serialize());
             Assert.Equal(pndFileTypes.iconfile, loaded.Files[3].Type);
+
+            Encoding latin1 = Encoding.GetEncoding("iso-8859-1");
+            project.Name = "Café";
+            project.SaveToFile(path, latin1);
+            Assert.Equal("Café", PndProject.LoadFromFile(path, latin1).Name);
             Directory.Delete(folder, true);
         }
 

@@ -40,6 +40,12 @@ namespace Tests
             File.Delete(path);
             Assert.Equal("pkg", loaded.Package.id);
             Assert.Equal(new[] { "game", "setup" }, loaded.Applications.Select(a => a.Id));
+
+            Encoding latin1 = Encoding.GetEncoding("iso-8859-1");
+            loaded.Package.id = "Café";
+            loaded.SaveToFile(path, latin1);
+            Assert.Equal("Café", PxmlDocument.LoadFromFile(path, latin1).Package.id);
+            File.Delete(path);
         }
 
         [Fact]

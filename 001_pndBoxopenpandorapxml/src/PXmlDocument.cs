@@ -51,8 +51,8 @@ namespace pndBox.openpandora.pxml
             }
         }
         /// <summary>
-        /// The encoding only changes the XML declaration; the returned string is decoded by
-        /// StreamReader from the bytes it detects.
+        /// The encoding names the XML declaration; the returned string is decoded from the bytes
+        /// with it, or with the encoding their byte order mark shows.
         /// </summary>
         public virtual string Serialize(Encoding encoding)
         {
@@ -69,7 +69,7 @@ namespace pndBox.openpandora.pxml
                 XmlWriter writer = XmlWriter.Create(stream, settings);
                 Serializer.Serialize(writer, this);
                 stream.Seek(0, SeekOrigin.Begin);
-                reader = new StreamReader(stream);
+                reader = new StreamReader(stream, encoding);
                 return reader.ReadToEnd();
             }
             finally
@@ -155,8 +155,7 @@ namespace pndBox.openpandora.pxml
         }
 
         /// <summary>
-        /// The file is always written as UTF-8, whatever encoding is passed, so a declaration
-        /// naming another encoding will not match the bytes.
+        /// The file is written in the encoding that its declaration names.
         /// </summary>
         public virtual void SaveToFile(string fileName, Encoding encoding)
         {
@@ -164,7 +163,7 @@ namespace pndBox.openpandora.pxml
             try
             {
                 string xml = Serialize(encoding);
-                sw = new StreamWriter(fileName, false, System.Text.Encoding.UTF8);
+                sw = new StreamWriter(fileName, false, encoding);
                 // WriteLine adds a trailing newline after the closing root tag.
                 sw.WriteLine(xml);
                 sw.Close();

@@ -144,25 +144,32 @@ namespace test
         {
             string pndBasePath = @"/mnt/utmp";
             StreamWriter returnValue = new StreamWriter(filePath);
-            // Unix line endings are forced so bash on the console does not see a trailing carriage
-            // return on each line.
-            returnValue.NewLine = "\n";
-            returnValue.WriteLine(@"#!/bin/bash");
-            // Libraries are loaded from the bin folder under the app's data directory on the
-            // mounted bundle.
-            returnValue.WriteLine(@"export LD_LIBRARY_PATH=""{0}/{1}/{2}""", pndBasePath, appDataPathExt, "bin");
-            // Save files are copied into the game folder before the run and back out after it;
-            // both steps share the extension check, so neither runs without the other.
-            if (!string.IsNullOrEmpty(SaveFileExtension))
-                returnValue.WriteLine(@"cp -f ./*.{0} {1}/{2}/game", SaveFileExtension, pndBasePath, appDataPathExt);
-            // The config is passed by file name only and looked up in the working directory, so it
-            // must sit at the image root.
-            returnValue.WriteLine(@"./bin/" + dosBoxExecutable + " -conf ./" + Path.GetFileName(Files.Where(w=>w.Type == pndFileTypes.DosBoxConf).First().DestinationFilePath));
-            if (!string.IsNullOrEmpty(SaveFileExtension))
-                returnValue.WriteLine(@"cp -f {1}/{2}/game/*.{0} .", SaveFileExtension, pndBasePath, appDataPathExt);
-            returnValue.WriteLine();
+            try
+            {
+                // Unix line endings are forced so bash on the console does not see a trailing carriage
+                // return on each line.
+                returnValue.NewLine = "\n";
+                returnValue.WriteLine(@"#!/bin/bash");
+                // Libraries are loaded from the bin folder under the app's data directory on the
+                // mounted bundle.
+                returnValue.WriteLine(@"export LD_LIBRARY_PATH=""{0}/{1}/{2}""", pndBasePath, appDataPathExt, "bin");
+                // Save files are copied into the game folder before the run and back out after it;
+                // both steps share the extension check, so neither runs without the other.
+                if (!string.IsNullOrEmpty(SaveFileExtension))
+                    returnValue.WriteLine(@"cp -f ./*.{0} {1}/{2}/game", SaveFileExtension, pndBasePath, appDataPathExt);
+                // The config is passed by file name only and looked up in the working directory, so it
+                // must sit at the image root.
+                returnValue.WriteLine(@"./bin/" + dosBoxExecutable + " -conf ./" + Path.GetFileName(Files.Where(w=>w.Type == pndFileTypes.DosBoxConf).First().DestinationFilePath));
+                if (!string.IsNullOrEmpty(SaveFileExtension))
+                    returnValue.WriteLine(@"cp -f {1}/{2}/game/*.{0} .", SaveFileExtension, pndBasePath, appDataPathExt);
+                returnValue.WriteLine();
 
-            returnValue.Close();
+                returnValue.Close();
+            }
+            finally
+            {
+                returnValue.Dispose();
+            }
             return filePath;
         }
         const int BufferSize = 65536;
@@ -222,32 +229,40 @@ namespace test
                 }
                 #endregion
                 string pndTempFilePath = Path.GetTempFileName();
-                builder.Build(pndTempFilePath);
-                #region assemble the final pnd
-                List<string> concatenationFileList = new List<string>();
-                // Order matters: image first, then metadata, then icon, since the bundle format
-                // appends data after the image.
-                concatenationFileList.Add(pndTempFilePath);
-                /* put the pxml back */
-                if (!string.IsNullOrEmpty(pxmlTempFilePath))
-                    concatenationFileList.Add(pxmlTempFilePath);
-                /* add the icon... */
-                if (Files.Count(c => c.Type == pndFileTypes.iconfile) > 0)
-                    concatenationFileList.Add(Files.Where(w => w.Type == pndFileTypes.iconfile).First().SourceFilePath);
+                try
+                {
+                    builder.Build(pndTempFilePath);
+                    #region assemble the final pnd
+                    List<string> concatenationFileList = new List<string>();
+                    // Order matters: image first, then metadata, then icon, since the bundle format
+                    // appends data after the image.
+                    concatenationFileList.Add(pndTempFilePath);
+                    /* put the pxml back */
+                    if (!string.IsNullOrEmpty(pxmlTempFilePath))
+                        concatenationFileList.Add(pxmlTempFilePath);
+                    /* add the icon... */
+                    if (Files.Count(c => c.Type == pndFileTypes.iconfile) > 0)
+                        concatenationFileList.Add(Files.Where(w => w.Type == pndFileTypes.iconfile).First().SourceFilePath);
 
 
 
-                ConcatenateFiles(concatenationFileList, PndOutputPath);
+                    ConcatenateFiles(concatenationFileList, PndOutputPath);
 
 
-                #endregion
-                #region delete temp stuff
-                // Temp files are removed only after concatenation has read them.
-                if (File.Exists(pndTempFilePath))
-                    File.Delete(pndTempFilePath);
-                if (File.Exists(pxmlTempFilePath))
-                    File.Delete(pxmlTempFilePath);
-                #endregion
+                    #endregion
+                }
+                finally
+                {
+                    #region delete temp stuff
+                    // Temp files are removed after concatenation has read them, or when a step fails,
+                    // and the metadata entry leaves Files again.
+                    if (File.Exists(pndTempFilePath))
+                        File.Delete(pndTempFilePath);
+                    if (File.Exists(pxmlTempFilePath))
+                        File.Delete(pxmlTempFilePath);
+                    Files.RemoveAll(f => f.SourceFilePath == pxmlTempFilePath);
+                    #endregion
+                }
                 #region remove temporary files
                 // The generated config is deleted after packing, so it has to be regenerated
                 // before the next build.
@@ -297,7 +312,7 @@ namespace test
 
                 // Rewinds to the start so the reader returns the whole document.
                 memoryStream.Seek(0, SeekOrigin.Begin);
-                streamReader = new StreamReader(memoryStream);
+                streamReader = new StreamReader(memoryStream, encoding);
                 return streamReader.ReadToEnd();
             }
             finally
@@ -407,9 +422,8 @@ namespace test
             try
             {
                 string xmlString = Serialize(encoding);
-                // Always writes UTF-8 whatever encoding was passed; that encoding only shapes the
-                // XML declaration.
-                streamWriter = new StreamWriter(fileName, false, Encoding.UTF8);
+                // Written in the encoding that the XML declaration names.
+                streamWriter = new StreamWriter(fileName, false, encoding);
                 streamWriter.WriteLine(xmlString);
                 streamWriter.Close();
             }

@@ -24,8 +24,15 @@ namespace test
             }
             string script = project.CreateBashScript(Path.GetTempFileName(), Path.GetFileName(project.DosboxBinaryPath));
             project.Files.Add(new projectFile() { SourceFilePath = script, DestinationFilePath = "run.sh", Type = pndFileTypes.ExecutableScript });
-            bool created = project.Create(project.CreatePxmlDocument(project));
-            File.Delete(script);
+            bool created;
+            try
+            {
+                created = project.Create(project.CreatePxmlDocument(project));
+            }
+            finally
+            {
+                File.Delete(script);
+            }
             if (!created)
             {
                 Console.Error.WriteLine("project " + args[0] + " has no PndOutputPath");

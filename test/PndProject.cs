@@ -26,8 +26,8 @@ namespace test
         public string appDataPathExt { get => appDataPathExtValue; set => appDataPathExtValue = value; }
         private string cpuFrequencyValue;
         public string CpuFrequency { get => cpuFrequencyValue; set => cpuFrequencyValue = value; }
-        private List<projectFile> gameFilesValue;
-        public List<projectFile> Files { get => gameFilesValue; set => gameFilesValue = value; }
+        private List<projectFile> filesValue;
+        public List<projectFile> Files { get => filesValue; set => filesValue = value; }
         private string dosboxconfpathValue;
         public string DosboxConfPath { get => dosboxconfpathValue; set => dosboxconfpathValue = value; }
         private string dosboxbinarypathValue;
@@ -65,21 +65,21 @@ namespace test
             PxmlDocument returnValue = new PxmlDocument();
 
 
-            PxmlVersion v = new PxmlVersion();
-            v.Major = "1";
-            v.Build = "0";
-            v.Minor = "0";
-            v.Release = "0";
-            v.Type = PxmlReleaseTypes.Internal;
+            PxmlVersion version = new PxmlVersion();
+            version.Major = "1";
+            version.Build = "0";
+            version.Minor = "0";
+            version.Release = "0";
+            version.Type = PxmlReleaseTypes.Internal;
 
 
-            PxmlAuthor a1 = new PxmlAuthor();
-            a1.Name = "jdoe";
+            PxmlAuthor packageAuthor = new PxmlAuthor();
+            packageAuthor.Name = "jdoe";
 
 
 
-            PxmlAuthor a2 = new PxmlAuthor();
-            a2.Name = "asmith";
+            PxmlAuthor appAuthor = new PxmlAuthor();
+            appAuthor.Name = "asmith";
 
 
 
@@ -87,50 +87,50 @@ namespace test
             // of the same project never share an id.
             returnValue.Package.id = project.Name + "_" + Guid.NewGuid().ToString();
             returnValue.Package.titles.Add(new PxmlTextElement() { Value = project.Name, Language = "en_US" });
-            returnValue.Package.Author = a1;
-            returnValue.Package.Version = v;
+            returnValue.Package.Author = packageAuthor;
+            returnValue.Package.Version = version;
 
 
-            PxmlApplication app1 = new PxmlApplication();
-            app1.Appdata = project.appDataPathExt;
+            PxmlApplication gameApp = new PxmlApplication();
+            gameApp.Appdata = project.appDataPathExt;
             // Throws when no file is marked ExecutableScript, since First has nothing to return;
             // the destination path becomes the command the console runs.
-            app1.exec.Command = project.Files.Where(w => w.Type == pndFileTypes.ExecutableScript).First().DestinationFilePath;
+            gameApp.exec.Command = project.Files.Where(w => w.Type == pndFileTypes.ExecutableScript).First().DestinationFilePath;
             // The icon path keeps only the file name and prefixes the image folder, so the icon
             // must be packed under that folder with the same name.
-            app1.icon = new PxmlImage() { Source = @"\img\" + Path.GetFileName(project.IconFilePath) };
-            app1.Id = project.Name + "_" + Guid.NewGuid().ToString();
-            app1.titles.Add(new PxmlTextElement() { Value = project.Name, Language = "en_US" });
-            app1.author = a2;
-            app1.version = v;
-            app1.categories.Add(new PxmlCategory() { Name = "Game" });
+            gameApp.icon = new PxmlImage() { Source = @"\img\" + Path.GetFileName(project.IconFilePath) };
+            gameApp.Id = project.Name + "_" + Guid.NewGuid().ToString();
+            gameApp.titles.Add(new PxmlTextElement() { Value = project.Name, Language = "en_US" });
+            gameApp.author = appAuthor;
+            gameApp.version = version;
+            gameApp.categories.Add(new PxmlCategory() { Name = "Game" });
             // Clock speed is written only when set; an empty value leaves the element out of the
             // metadata.
             if (!string.IsNullOrEmpty(project.CpuFrequency))
-                app1.Clockspeed = new PxmlClockspeed() { Frequency = project.CpuFrequency };
+                gameApp.Clockspeed = new PxmlClockspeed() { Frequency = project.CpuFrequency };
 
 
-            returnValue.Applications.Add(app1);
+            returnValue.Applications.Add(gameApp);
 
             // The setup entry is added only when a setup executable is chosen; an empty path and
             // the literal "none" both mean no setup.
             if (!string.IsNullOrEmpty(project.SetupExecutablePath) && project.SetupExecutablePath != "none")
             {
-                PxmlApplication app2 = new PxmlApplication();
+                PxmlApplication setupApp = new PxmlApplication();
                 // The setup entry gets its own appdata name, formed by prefixing the game's
                 // appdata name.
-                app2.Appdata = "dosbox." + project.appDataPathExt;
+                setupApp.Appdata = "dosbox." + project.appDataPathExt;
                 // Fixed script name, so a script with exactly this name must be among the packed
                 // files for the setup entry to launch.
-                app2.exec.Command = "runsetup.sh";
-                app2.icon = new PxmlImage() { Source = @"\img\" + Path.GetFileName(project.IconFilePath) };
-                app2.Id = project.Name + "_setup_" + Guid.NewGuid().ToString();
-                app2.titles.Add(new PxmlTextElement() { Value = project.Name + " Setup", Language = "en_US" });
-                app2.author = a2;
-                app2.version = v;
-                app2.categories.Add(new PxmlCategory() { Name = "Game" });
+                setupApp.exec.Command = "runsetup.sh";
+                setupApp.icon = new PxmlImage() { Source = @"\img\" + Path.GetFileName(project.IconFilePath) };
+                setupApp.Id = project.Name + "_setup_" + Guid.NewGuid().ToString();
+                setupApp.titles.Add(new PxmlTextElement() { Value = project.Name + " Setup", Language = "en_US" });
+                setupApp.author = appAuthor;
+                setupApp.version = version;
+                setupApp.categories.Add(new PxmlCategory() { Name = "Game" });
 
-                returnValue.Applications.Add(app2);
+                returnValue.Applications.Add(setupApp);
             }
 
             return returnValue;
@@ -143,32 +143,32 @@ namespace test
         public string CreateBashScript(string filePath, string dosBoxExecutable)
         {
             string pndBasePath = @"/mnt/utmp";
-            StreamWriter returnValue = new StreamWriter(filePath);
+            StreamWriter writer = new StreamWriter(filePath);
             try
             {
                 // Unix line endings are forced so bash on the console does not see a trailing carriage
                 // return on each line.
-                returnValue.NewLine = "\n";
-                returnValue.WriteLine(@"#!/bin/bash");
+                writer.NewLine = "\n";
+                writer.WriteLine(@"#!/bin/bash");
                 // Libraries are loaded from the bin folder under the app's data directory on the
                 // mounted bundle.
-                returnValue.WriteLine(@"export LD_LIBRARY_PATH=""{0}/{1}/{2}""", pndBasePath, appDataPathExt, "bin");
+                writer.WriteLine(@"export LD_LIBRARY_PATH=""{0}/{1}/{2}""", pndBasePath, appDataPathExt, "bin");
                 // Save files are copied into the game folder before the run and back out after it;
                 // both steps share the extension check, so neither runs without the other.
                 if (!string.IsNullOrEmpty(SaveFileExtension))
-                    returnValue.WriteLine(@"cp -f ./*.{0} {1}/{2}/game", SaveFileExtension, pndBasePath, appDataPathExt);
+                    writer.WriteLine(@"cp -f ./*.{0} {1}/{2}/game", SaveFileExtension, pndBasePath, appDataPathExt);
                 // The config is passed by file name only and looked up in the working directory, so it
                 // must sit at the image root.
-                returnValue.WriteLine(@"./bin/" + dosBoxExecutable + " -conf ./" + Path.GetFileName(Files.Where(w=>w.Type == pndFileTypes.DosBoxConf).First().DestinationFilePath));
+                writer.WriteLine(@"./bin/" + dosBoxExecutable + " -conf ./" + Path.GetFileName(Files.Where(w=>w.Type == pndFileTypes.DosBoxConf).First().DestinationFilePath));
                 if (!string.IsNullOrEmpty(SaveFileExtension))
-                    returnValue.WriteLine(@"cp -f {1}/{2}/game/*.{0} .", SaveFileExtension, pndBasePath, appDataPathExt);
-                returnValue.WriteLine();
+                    writer.WriteLine(@"cp -f {1}/{2}/game/*.{0} .", SaveFileExtension, pndBasePath, appDataPathExt);
+                writer.WriteLine();
 
-                returnValue.Close();
+                writer.Close();
             }
             finally
             {
-                returnValue.Dispose();
+                writer.Dispose();
             }
             return filePath;
         }
@@ -177,7 +177,7 @@ namespace test
         /// Appends the listed files into outputFilePath in list order, replacing any file already
         /// there.
         /// </summary>
-        private void ConcatenateFiles(List<string> filestoConcatenate, string outputFilePath)
+        private void ConcatenateFiles(List<string> filesToConcatenate, string outputFilePath)
         {
             // Create a buffer to hold the bytes 
             byte[] buffer = new byte[BufferSize];
@@ -185,7 +185,7 @@ namespace test
             using (FileStream outputFileStream = new FileStream(outputFilePath, FileMode.Create, FileAccess.Write, FileShare.None, BufferSize))
             {
                 int bytesRead;
-                foreach (var item in filestoConcatenate)
+                foreach (var item in filesToConcatenate)
                 {
                     // Open the input file
                     using (FileStream inputFileStream = new FileStream(item, FileMode.Open, FileAccess.Read, FileShare.Read, BufferSize))

@@ -304,8 +304,8 @@ namespace test
                 {
                     Encoding = encoding
                 };
-                // The writer is never flushed or disposed here, so the text read back can be cut
-                // short.
+                // The writer is never flushed or disposed here; the read relies on Serialize having
+                // pushed all output.
                 var xmlWriter = XmlWriter.Create(memoryStream, xmlWriterSettings);
 
                 Serializer.Serialize(xmlWriter, this);
